@@ -1,0 +1,70 @@
+using UnityEngine;
+using System;
+
+public class GlobalObject : MonoBehaviour {
+		
+	public static GlobalObject	Instance { get; private set; }
+	public bool messageSend = false;
+
+	void Update () {
+	}
+	
+	void Awake(){
+		if(Instance) {
+			DestroyImmediate(gameObject);
+		}else {
+			DontDestroyOnLoad(gameObject);
+			Instance = this;
+		}
+	}
+
+	void Start ()
+	{
+		GlobalMessage.Instance.CancelNotifications();
+	}
+	
+	void OnApplicationPause(bool pauseStatus){
+		if(pauseStatus) {
+			Messager();
+		} else {
+			GlobalMessage.Instance.CancelNotifications();
+		}
+	}
+	
+	public void QuitApplication() {
+		Messager();
+		Application.Quit();
+	}
+	
+	void OnApplicationQuit(){
+		Messager();
+	}
+	
+	void Messager() {
+		if (!messageSend) {
+			messageSend = true;
+			GlobalMessage.Instance.CancelNotifications();
+			int timeOut = 1 * 24 * 3600;
+			GlobalMessage.Instance.PushAfter(timeOut, GlobalWord.Instance.GetNexTitle(), GlobalWord.Instance.GetNexWord());
+			timeOut = 2 * 24 * 3600;
+			GlobalMessage.Instance.PushAfter(timeOut, GlobalWord.Instance.GetNexTitle(), GlobalWord.Instance.GetNexWord());
+			
+			timeOut = 5 * 24 * 3600;
+			GlobalMessage.Instance.PushAfter(timeOut, GlobalWord.Instance.GetNexTitle(), GlobalWord.Instance.GetNexWord());
+		}
+	}
+	
+	public void Saver() {
+		PlayerPrefs.SetString("QuitTime", GlobalTime.Instance.getTimeString());
+		PlayerPrefs.SetInt("Energy", GlobalEnergy.Instance.Energy);
+		PlayerPrefs.Save();
+	}
+	
+	string SecondsToTime(int sec) {
+		TimeSpan t = TimeSpan.FromSeconds( sec );
+		var answer			= "00:00:00";
+		answer				= string.Format("{0}", t);
+
+		return answer;
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class test : MonoBehaviour {
+	// Use this for initialization
+	void Start (){ 
+	
+	}
+	
+	// Update is called once per frame
+	void Update (){
+		if(Input.GetMouseButtonDown(1)) {
+			OSHookBridge.TryToShowBanner();
+		}
+		
+		if(Input.GetMouseButtonDown(2)) {
+		}
+	}
+}
