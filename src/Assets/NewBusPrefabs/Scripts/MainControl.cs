@@ -242,6 +242,7 @@ public class MainControl : MonoBehaviour {
 						int cr = Random.Range (0, 1000) % HumanPrefabs.Length;
 						HumanPrefabs [cr].GetComponent<Human> ().isPassanger = true;
 						HumanPrefabs [cr].GetComponent<Human> ().car = selectedCar;
+						HumanPrefabs [cr].GetComponent<Human> ().timer = -1.0f;
 						Instantiate (HumanPrefabs [cr], points [i].transform.position, points [i].transform.rotation);
 					}
 				}
