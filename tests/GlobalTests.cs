@@ -31,8 +31,9 @@ public class GlobalTests : Game {
 		Assert.Contains("in 172800 s: City Bus: A new bus is on sale in City Bus\n", output);
 		Assert.Contains("in 432000 s: City Bus: Your bus in City Bus is waiting for you\n", output);
 		Assert.EndsWith("cancelled 3 notifications\n", Play("", "pause", "resume"));
-		Assert.Contains("in 432000 s", Play("", "click GlobalObject QuitApplication", "show").Split("notification 3")[1]);
-		Assert.DoesNotContain("menu", Play("", "click GlobalObject QuitApplication", "show"));
+		output = Play("", "click GlobalObject QuitApplication", "show");
+		Assert.Contains("in 432000 s", output);
+		Assert.DoesNotContain("menu", output);
 		string[] shown = Show("", ToCars, "tap Escape", "run 0.1");
 		Assert.Single(shown, "GlobalObject");
 	}

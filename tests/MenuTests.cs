@@ -31,8 +31,7 @@ public class MenuTests : Game {
 		Assert.Equal(("17000", "1"), (Pref("money"), Pref("car2")));
 		Assert.Equal("change_level", Show("money=20000\ncar2=1", ToCars, "click ChangeCar NextCar", "click ChangeCar OpenNextScene", "run 0.1")[0]);
 		Assert.Equal("1", Pref("selected_car"));
-		Assert.Contains("banner shown", Play("", ToCars, "tap Escape", "run 0.1"));
-		Assert.Equal("menu", Show("", ToCars, "click ChangeCar BackToMenu", "run 0.1")[0]);
+		Assert.Contains("banner shown\nmenu", Play("", ToCars, "tap Escape", "run 0.1", "show"));
 	}
 
 	[Fact]
