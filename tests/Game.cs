@@ -31,9 +31,13 @@ public class Game {
 		return output;
 	}
 
-	// What the last `show` lists, the scene's name first.
 	protected string[] Show(string startPrefs, params string[] commands) {
-		string[] lines = Play(startPrefs, commands.Append("show").ToArray()).Split('\n');
+		return LastShown(Play(startPrefs, commands.Append("show").ToArray()));
+	}
+
+	// What the last `show` in the output lists, the scene's name first.
+	protected static string[] LastShown(string output) {
+		string[] lines = output.Split('\n');
 		return lines[Array.FindLastIndex(lines, l => Regex.IsMatch(l, "^(menu|change_car|change_level|game[12])$"))..];
 	}
 

@@ -59,18 +59,18 @@ public class TownTests : Game {
 		Assert.DoesNotContain(shown, l => l.StartsWith("BusStop1") || l.StartsWith("Passenger") && Number(l, " at ") < -30f);
 		Assert.Equal(("0", "100"), (Pref("passages1"), Pref("money")));
 		output = Play("", ToTown, Stop, "run 6", "run 10", Stop, "run 0.1", "show");
-		shown = output[output.LastIndexOf("game1")..].Split('\n');
+		shown = LastShown(output);
 		int fare = 100 * Waiting(output) - 3 * 11;
 		Assert.Equal("CashText \"" + fare + "\"", Line(shown, "CashText"));
 		Assert.Equal(("1", (100 + fare).ToString()), (Pref("passages1"), Pref("money")));
 		output = Play("", ToTown, Stop, "run 6", "run 10", Stop, "run 6", "run 5", "show");
-		Assert.Equal(Waiting(output), Passengers(output[output.LastIndexOf("game1")..].Split('\n')));
+		Assert.Equal(Waiting(output), Passengers(LastShown(output)));
 	}
 
 	[Fact]
 	public void TheFareIsAtLeastFiftyAPassengerAndTheDoorOnlyShowsWhenSlow() {
 		string output = Play("", ToTown, Stop, "run 6", "run 100", Stop, "run 0.1", "show");
-		Assert.Equal("CashText \"" + 50 * Waiting(output) + "\"", Line(output[output.LastIndexOf("game1")..].Split('\n'), "CashText"));
+		Assert.Equal("CashText \"" + 50 * Waiting(output) + "\"", Line(LastShown(output), "CashText"));
 		Assert.NotNull(Line(Show("", ToTown, "enter busstop", "run 0.1"), "DoorButton"));
 		Assert.Null(Line(Show("", ToTown, "key UpArrow", "run 1", "enter busstop", "run 0.1"), "DoorButton"));
 	}
