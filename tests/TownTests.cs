@@ -30,6 +30,7 @@ public class TownTests : Game {
 		shown = Show("", ToTown, "key UpArrow", "run 1", "release UpArrow", "run 1", "key LeftArrow", "run 0.5");
 		Assert.InRange(Number(Line(shown, "BackWheelRight"), "motor"), 1f, 24f);
 		Assert.Equal(-12.5f, Number(Line(shown, "FrontWheelLeft"), "steer"), 1);
+		Assert.Equal(50f, Number(Line(Show("", ToTown, "key UpArrow", "run 1", "release UpArrow", "run 20"), "BackWheelLeft"), "brake"), 1);
 		shown = Show("", ToTown, "tilt 0.5", "click GameControl SetForwardTrue", "run 1");
 		Assert.Equal(10f, Number(Line(shown, "FrontWheelRight"), "steer"), 1);
 		Assert.Equal(25f, Number(Line(shown, "BackWheelRight"), "motor"), 1);
@@ -113,6 +114,9 @@ public class TownTests : Game {
 		shown = Show("", ToTown, "click MainControl OpenPausePanel", "click MainControl ClosePausePanel", "run 0.5");
 		Assert.NotNull(Line(shown, "GasButton"));
 		Assert.Equal(10.5f, Number(Line(shown, "Pedestrian"), " at ", 2), 1);
+		foreach (string panel in new[] { "PausePanel", "TutorialPanel" }) {
+			Assert.Null(Line(Show("", ToTown, Stop, "run 1", "click MainControl Open" + panel, "click MainControl Close" + panel, "run 0.1"), "DoorButton"));
+		}
 		Assert.Equal("change_level", Show("", ToTown, "tap Escape")[0]);
 	}
 

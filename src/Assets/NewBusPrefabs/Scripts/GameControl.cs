@@ -128,6 +128,8 @@ public class GameControl : MonoBehaviour {
 				if (accel != 0)
 				{
 					accel = Mathf.Lerp (accel, 0f, 0.01f);
+					if (Mathf.Abs (accel) < 0.01f)
+						accel = 0f;
 					CarMove (accel);
 				}
 			}
@@ -271,7 +273,7 @@ public class GameControl : MonoBehaviour {
 			fuelAll = 0.0f;
 		}
 		if (coll.gameObject.tag == "road") {
-			if (transform.rotation.eulerAngles.z > 80f||transform.rotation.eulerAngles.z < -80f)
+			if (transform.rotation.eulerAngles.z > 80f&&transform.rotation.eulerAngles.z < 280f)
 			{
 				MainControl.LOSE = true;
 			}
@@ -303,7 +305,7 @@ public class GameControl : MonoBehaviour {
 			}
 		}
 		if (coll.gameObject.tag == "road") {
-			if (transform.rotation.eulerAngles.z > 80f||transform.rotation.eulerAngles.z < -80f)
+			if (transform.rotation.eulerAngles.z > 80f&&transform.rotation.eulerAngles.z < 280f)
 			{
 				MainControl.LOSE = true;
 			}

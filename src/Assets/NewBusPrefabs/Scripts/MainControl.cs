@@ -157,7 +157,7 @@ public class MainControl : MonoBehaviour {
 		Time.timeScale = 1f;
 		SetElementsActive (true);
 		if (DOOR_OPENED) {
-			DoorButton.SetActive (true);
+			DoorButton.SetActive (false);
 		}
 
 	}
@@ -200,7 +200,7 @@ public class MainControl : MonoBehaviour {
 		Time.timeScale = 1f;
 		SetElementsActive (true);
 		if (DOOR_OPENED) {
-			DoorButton.SetActive (true);
+			DoorButton.SetActive (false);
 		}
 	}
 	void SetElementsActive(bool active)
