@@ -45,12 +45,12 @@ public class GlobalObject : MonoBehaviour {
 			messageSend = true;
 			GlobalMessage.Instance.CancelNotifications();
 			int timeOut = 1 * 24 * 3600;
-			GlobalMessage.Instance.PushAfter(timeOut, GlobalWord.Instance.GetNexTitle(), GlobalWord.Instance.GetNexWord());
+			GlobalMessage.Instance.PushAfter(timeOut, GlobalWord.Instance.GetNextTitle(), GlobalWord.Instance.GetNextWord());
 			timeOut = 2 * 24 * 3600;
-			GlobalMessage.Instance.PushAfter(timeOut, GlobalWord.Instance.GetNexTitle(), GlobalWord.Instance.GetNexWord());
+			GlobalMessage.Instance.PushAfter(timeOut, GlobalWord.Instance.GetNextTitle(), GlobalWord.Instance.GetNextWord());
 			
 			timeOut = 5 * 24 * 3600;
-			GlobalMessage.Instance.PushAfter(timeOut, GlobalWord.Instance.GetNexTitle(), GlobalWord.Instance.GetNexWord());
+			GlobalMessage.Instance.PushAfter(timeOut, GlobalWord.Instance.GetNextTitle(), GlobalWord.Instance.GetNextWord());
 		}
 	}
 	

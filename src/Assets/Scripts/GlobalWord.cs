@@ -14,11 +14,11 @@ public class GlobalWord : MonoBehaviour {
 		productName = OSHookBridge.GetProductName();
 	}
 	
-	public string GetNexTitle(){
+	public string GetNextTitle(){
 		return productName;
 	}
 	
-	public string GetNexWord() {
+	public string GetNextWord() {
 		index++;
 		if (index > words.Length - 1){
 			index = 0;
