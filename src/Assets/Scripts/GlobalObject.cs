@@ -62,9 +62,6 @@ public class GlobalObject : MonoBehaviour {
 	
 	string SecondsToTime(int sec) {
 		TimeSpan t = TimeSpan.FromSeconds( sec );
-		var answer			= "00:00:00";
-		answer				= string.Format("{0}", t);
-
-		return answer;
+		return string.Format("{0}", t);
 	}
 }

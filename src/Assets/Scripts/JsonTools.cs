@@ -12,8 +12,7 @@ public class JsonTools  {
 	
 		if(json!=null) {
 			IDictionary myJSON = Json.Deserialize(json) as IDictionary;
-			string result = myJSON[key] as string;
-			return result;
+			return myJSON[key] as string;
 		}
 		return null;
 	}

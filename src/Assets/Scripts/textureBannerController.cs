@@ -11,8 +11,7 @@ public class textureBannerController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update (){ 
-		GameObject byn =  BannerObject[i];
-		FullScreenBanner fsb = byn.GetComponent<FullScreenBanner>();
+		FullScreenBanner fsb = BannerObject[i].GetComponent<FullScreenBanner>();
 		if (fsb.IsLouded() && i < BannerObject.Length - 1) {
 			i++;
 			BannerObject[i].SetActive(true);
