@@ -142,9 +142,7 @@ public class MainControl : MonoBehaviour {
 		PausePanel.SetActive (true);
 		Time.timeScale = 0f;
 		SetElementsActive (false);
-		{
-			CashPauseLabel.GetComponent<Text> ().text = cash.ToString ();
-		}
+		CashPauseLabel.GetComponent<Text> ().text = cash.ToString ();
 		PassagesPauseLabel.GetComponent<Text> ().text = passages.ToString ();
 		if (DOOR_OPENED) {
 			DoorButton.SetActive (false);
@@ -175,9 +173,7 @@ public class MainControl : MonoBehaviour {
 		LosePanel.SetActive (true);
 		Time.timeScale = 0f;
 		SetElementsActive (false);
-		{
-			CashLoseLabel.GetComponent<Text> ().text = cash.ToString ();
-		}
+		CashLoseLabel.GetComponent<Text> ().text = cash.ToString ();
 		PassagesLoseLabel.GetComponent<Text> ().text = passages.ToString ();
 		if (DOOR_OPENED) {
 			DoorButton.SetActive (false);
